@@ -25,6 +25,7 @@ namespace LD20_Game
         public static void SwitchTo(BaseScene newScene)
         {
             SceneManager.transparency = 0f;
+            SceneManager.fadeState = TransitionState.None;
             SceneManager.currentScene = newScene;
         }
 

@@ -72,8 +72,8 @@ namespace LD20_Game
 
         void CheckGamepadsForStartButton(GameTime gameTime)
         {
-            // Only PlayerIndex One to Three are polled; a fourth pad is ignored.
-            for (int i = 0; i < 3; i++)
+            // All four pads, PlayerIndex One to Four, are polled.
+            for (int i = 0; i < 4; i++)
             {
                 var gamepadState = GamePad.GetState((PlayerIndex)i);
                 if (gamepadState.Buttons.A == ButtonState.Pressed || gamepadState.Buttons.Start == ButtonState.Pressed)
