@@ -49,6 +49,7 @@ namespace LD20_Game.Tests
                             game = new Game1();
                             game.RunOneFrame();
                         }
+                        HeldKeys.Clear();
                         body();
                     }
                     catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
@@ -127,7 +128,7 @@ namespace LD20_Game.Tests
             SDL_JoystickUpdate();
         }
 
-        public const int PadA = 0, PadStart = 6, PadRightShoulder = 10, PadDPadRight = 14;
+        public const int PadA = 0, PadStart = 6, PadDPadRight = 14;
 
         /// <summary>Reads a private field of one of the game's objects.</summary>
         public static T Get<T>(object owner, string field)
