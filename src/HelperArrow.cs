@@ -11,6 +11,8 @@ namespace LD20_Game
         
         Vector2 offset;
 
+        int lastStep = -1;
+
         const float pathLength = 30;
         const float pathSpeed = 20;
 
@@ -29,6 +31,13 @@ namespace LD20_Game
         public void Update(GameTime gameTime)
         {
             int yPos = GetYPosition(gameTime);
+
+            // Two frames can fall in one 20 ms step; only the first may flip the direction.
+            if (yPos == lastStep)
+            {
+                return;
+            }
+            lastStep = yPos;
 
             if (rising)
             {

@@ -132,10 +132,10 @@ namespace LD20_Game
                 player.GoTo(764, (int)player.Location.Y);
             }
 
-            // Anything at or below 525 is moved to 599, not to 524.
+            // Anything at or below 525 is moved back to 524.
             if (player.Location.Y >= 525)
             {
-                player.GoTo((int)player.Location.X, 599);
+                player.GoTo((int)player.Location.X, 524);
             }
         }
 

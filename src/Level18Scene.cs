@@ -516,11 +516,10 @@ namespace LD20_Game
             {
                 player.GoTo(764, (int)player.Location.Y);
             }
-            // Any Y of 525 or more is moved to 599, not back to 525, so reaching the bottom puts
-            // the player at the lowest spot.
+            // Bottom edge: Y is kept within 0 to 524.
             if (player.Location.Y >= 525)
             {
-                player.GoTo((int)player.Location.X, 599);
+                player.GoTo((int)player.Location.X, 524);
             }
         }
 

@@ -376,9 +376,10 @@ namespace LD20_Game
 		{
 			if (player.Location.X < 0) player.GoTo(0, (int)player.Location.Y);
 			if (player.Location.Y < 0) player.GoTo((int)player.Location.X, 0);
-			// The limits keep the player's location inside the 0 to 764 range horizontally.
+			// The limits keep the player's location inside 0 to 764 horizontally and 0 to 524
+			// vertically.
 			if (player.Location.X >= 765) player.GoTo(764, (int)player.Location.Y);
-			if (player.Location.Y >= 525) player.GoTo((int)player.Location.X, 599);
+			if (player.Location.Y >= 525) player.GoTo((int)player.Location.X, 524);
 		}
 
 		/// <summary>
