@@ -91,7 +91,7 @@ namespace LD20_Game
             
             var viewPort = spriteBatch.GraphicsDevice.Viewport;
             numX = viewPort.Width / BarWidth;
-            numY = spriteBatch.GraphicsDevice.Viewport.Height / 3;
+            numY = spriteBatch.GraphicsDevice.Viewport.Height / BarHeight;
 
             for (x = 0; x < numX; x++)
             {
@@ -99,7 +99,7 @@ namespace LD20_Game
                 {
                     if (PlaceBarHere())
                     {
-                        DrawOneBar(new Vector2(x * BarWidth, y * 3), spriteBatch);
+                        DrawOneBar(new Vector2(x * BarWidth, y * BarHeight), spriteBatch);
                     }
                 }
             }
@@ -119,7 +119,7 @@ namespace LD20_Game
 
         void DrawOneBar(Vector2 position, SpriteBatch spriteBatch)
         {
-            var destRect = new Rectangle((int)Math.Floor(position.X), (int)Math.Floor(position.Y), BarWidth, 3);
+            var destRect = new Rectangle((int)Math.Floor(position.X), (int)Math.Floor(position.Y), BarWidth, BarHeight);
             spriteBatch.Draw(TextureManager.Textures["onepixel"], destRect, Color.Black);
         }
     }

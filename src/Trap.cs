@@ -87,7 +87,7 @@ namespace LD20_Game
 				new Vector3(x + alertSize.X, y + alertSize.Y, 0)));
 
 			// Right
-			x = (int)(pos.X + 63 + alertOffset.X);
+			x = (int)(pos.X + SpikeWidth + alertOffset.X);
 			y = (int)(pos.Y + alertOffset.Y);
 
 			buddiAlerts.Add(new BoundingBox(
