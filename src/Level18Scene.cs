@@ -265,8 +265,7 @@ namespace LD20_Game
             }
             if (PlayerPressingClimb(gs, ks))
             {
-                bool playerTouchingALadder = PlayerTouchingALadder();
-                if (playerTouchingALadder)
+                if (PlayerTouchingALadder())
                 {
                     player.Ascend();
                 }
@@ -493,8 +492,7 @@ namespace LD20_Game
                         // warning and the hazard start together.
                         if (item.Type == TrapType.Mudslide)
                         {
-                            var mudslideTrap = ((MudslideTrap)item);
-                            mudslideTrap.Activate(gameTime);
+                            ((MudslideTrap)item).Activate(gameTime);
                         }
                     }
                 }

@@ -226,7 +226,7 @@ namespace LD20_Game
 			// Re-triggering while primed does not restart the countdown.
 			if (!primed)
 			{
-				payloadOffset = (Vector2.Zero + payloadSpawnOffset);
+				payloadOffset = payloadSpawnOffset;
 				primed = true;
 				fallDownAt = gameTime.TotalGameTime + TimeSpan.FromMilliseconds(500);
 			}
