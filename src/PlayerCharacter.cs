@@ -209,9 +209,9 @@ namespace LD20_Game
         /// </summary>
         private float GetDistanceToMove(GameTime gameTime)
         {
-            double millisverage = gameTime.ElapsedGameTime.TotalMilliseconds / 1000f;
+            double elapsedSeconds = gameTime.ElapsedGameTime.TotalMilliseconds / 1000f;
 
-            double distToMove = MovementSpeedPixelsPerSecond*millisverage;
+            double distToMove = MovementSpeedPixelsPerSecond*elapsedSeconds;
 
             return (float)distToMove;
         }
